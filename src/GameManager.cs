@@ -488,13 +488,13 @@ public class GameManager : MonoBehaviour {
             {
                 TimeLeft += 7f;
             }
+        }
 
-            TimeResetInt = 0;
+        TimeResetInt = 0;
 
-            if (!TimerReset.activeSelf)
-            {
-                TimerReset.SetActive(true);
-            }
+        if (!TimerReset.activeSelf)
+        {
+            TimerReset.SetActive(true);
         }
         // Hides the bonus-time indicator after 1.3 s.
         Invoke("ToggleTimerReset", 1.3f);
