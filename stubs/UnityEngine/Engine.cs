@@ -75,10 +75,14 @@ namespace UnityEngine
                 Send(call.target, call.method);
             }
             var view = Camera.main;
-            foreach (var go in objects.Where(o => view != null && !o.hidden && o.activeInHierarchy && o.transform.position.z < view.transform.position.z).ToList())
+            if (view != null)
             {
-                go.hidden = true;
-                Send(go, "OnBecameInvisible");
+                var z = view.transform.position.z;
+                foreach (var go in objects.Where(o => !o.hidden && o.activeInHierarchy && o.transform.position.z < z).ToList())
+                {
+                    go.hidden = true;
+                    Send(go, "OnBecameInvisible");
+                }
             }
             foreach (var d in doomed.Where(d => d.time <= Time.time).ToList())
             {
@@ -103,7 +107,7 @@ namespace UnityEngine
             loading = true;
             scenes[index]();
             loading = false;
-            foreach (var go in objects.ToList())
+            foreach (var go in objects.Where(o => o.transform.parent == null).ToList())
                 Wake(go);
             Begin();
         }
