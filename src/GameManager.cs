@@ -307,7 +307,7 @@ public class GameManager : MonoBehaviour {
         Leaderboard.Instance.AddToXp = PlayerPrefs.GetInt("XP");
         Leaderboard.Instance.LeaderBoardPost();
 
-        if (PlayerPrefs.GetInt("LevelsCompleted") >= LevelsManager.CurrentLevel)
+        if (PlayerPrefs.GetInt("LevelsCompleted") <= LevelsManager.CurrentLevel)
         {
             PlayerPrefs.SetInt("LevelsCompleted", PlayerPrefs.GetInt("LevelsCompleted") + 1);
         }
@@ -372,7 +372,7 @@ public class GameManager : MonoBehaviour {
     {
         if (MainMenuManager.Endless)
         {
-            Ads.PlayOneShot(Rocket);
+            Ads.PlayOneShot(GunShot);
             // LastShot is shared with shootMissile, so firing either weapon delays the other by
             // 0.5 s.
             if (Time.time > FireRate + LastShot)
@@ -538,8 +538,11 @@ public class GameManager : MonoBehaviour {
                 if(i==1)
                 {
                     MenuPanels[i].SetActive(true);
-                    MessageGO.GetComponent<Text>().text = "You Are Awarded 100 free Ammo and " + LevelsManager.CurrentLevel + " Rockets!";
-                    MessageGO.GetComponent<Animation>().Play("MessageText");
+                    if (!MainMenuManager.Endless)
+                    {
+                        MessageGO.GetComponent<Text>().text = "You Are Awarded 100 free Ammo and " + LevelsManager.CurrentLevel + " Rockets!";
+                        MessageGO.GetComponent<Animation>().Play("MessageText");
+                    }
                 }
                 else
                 {

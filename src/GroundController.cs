@@ -50,14 +50,18 @@ public class GroundController : MonoBehaviour
         screenWidthInPoints = height * Camera.main.aspect;
     }
 
-    void FixedUpdate()
+    // A key press lasts one frame, so it is read in Update, not in the physics steps.
+    void Update()
     {
 		if(Input.GetKeyDown(KeyCode.C))
 		{
 			availableRooms = null;
 			availableRooms = Mode3Rooms;
 		}
+    }
 
+    void FixedUpdate()
+    {
             GenerateRoomIfRequired();
     }
 

@@ -63,9 +63,8 @@ public class HeliScript : MonoBehaviour {
 
     void OnTriggerEnter(Collider Other)
     {
-        // isHIt is not checked here, so every Missile-tagged contact before destruction adds
-        // another kill.
-        if(Other.gameObject.tag=="Missile")
+        // A chopper counts once, though more missiles can touch it before it is gone.
+        if(Other.gameObject.tag=="Missile" && !isHIt)
         {
             isHIt = true;
             GameManager.ChoppersHitted = GameManager.ChoppersHitted + 1;

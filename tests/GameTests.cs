@@ -161,6 +161,11 @@ public class GameTests
         Assert.Equal(Reward(2000), PlayerPrefs.GetInt("Coins"));
         Assert.Equal(2, PlayerPrefs.GetInt("LevelsCompleted"));
         Assert.Contains("XP: " + Reward(200), Printed("tap Leaderboard"));
+
+        // A replay unlocks nothing more.
+        Menu(3);
+        Win();
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelsCompleted"));
     }
 
     [Fact]
