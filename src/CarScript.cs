@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public class CarScript : MonoBehaviour {
 
-    bool isHIt;
+    bool isHit;
     public GameObject Destroyed;
 
     void OnTriggerEnter(Collider Other)
     {
         // Both bullets of a shot can touch the same car, so a car counts once.
-        if(Other.gameObject.tag=="Bullet" && !isHIt)
+        if(Other.gameObject.tag=="Bullet" && !isHit)
         {
-            isHIt = true;
+            isHit = true;
             GameManager.CarsHitted = GameManager.CarsHitted + 1;
             GameManager.TimeResetInt = GameManager.TimeResetInt + 1;
             Instantiate(Destroyed, transform.position, transform.rotation);

@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour {
 
         if (isGameStart && !MainMenuManager.Endless)
         {
-            //Timer And GameOver Caondition
+            //Timer And GameOver Condition
             if(TimeLeft > 0)
             {
                 TimeLeft -= Time.deltaTime;
@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour {
         }
         else if(isGameStart && MainMenuManager.Endless)
         {
-            //Timer And GameOver Caondition
+            //Timer And GameOver Condition
             if (TimeLeft > 0)
             {
                 TimeLeft -= Time.deltaTime;

@@ -7,13 +7,13 @@ using UnityEngine.UI;
 /// </summary>
 public class HeliScript : MonoBehaviour {
 
-    bool isHIt;
+    bool isHit;
     public GameObject Fire;
     public GameObject MuzzleMissile;
     public GameObject Missile;
 	// Use this for initialization
 	void Start () {
-        isHIt = false;
+        isHit = false;
         // Firing continues after a hit until the object is destroyed two seconds later.
         InvokeRepeating("shootMissile", 0.5f, 1f);
 	}
@@ -28,7 +28,7 @@ public class HeliScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        if(isHIt)
+        if(isHit)
         {
             Collider[] hitColliders = Physics.OverlapSphere(transform.position, 25f);
             foreach (Collider collider in hitColliders)
@@ -64,9 +64,9 @@ public class HeliScript : MonoBehaviour {
     void OnTriggerEnter(Collider Other)
     {
         // A chopper counts once, though more missiles can touch it before it is gone.
-        if(Other.gameObject.tag=="Missile" && !isHIt)
+        if(Other.gameObject.tag=="Missile" && !isHit)
         {
-            isHIt = true;
+            isHit = true;
             GameManager.ChoppersHitted = GameManager.ChoppersHitted + 1;
             Fire.SetActive(true);
             // Gravity lets the hit chopper fall during its two-second delay.
