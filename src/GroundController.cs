@@ -15,7 +15,7 @@ public class GroundController : MonoBehaviour
 
     float screenWidthInPoints;
 	public GameObject MyCurrentRoom;
-	int i;
+	int roomsAdded;
 	void Awake()
 	{
 		// A GameMode other than 1–3 keeps availableRooms as set in the inspector.
@@ -65,31 +65,26 @@ public class GroundController : MonoBehaviour
             GenerateRoomIfRequired();
     }
 
-    void AddRoom(float farhtestRoomEndX)
+    void AddRoom(float farthestRoomEndZ)
     {
-        // 1
         int randomRoomIndex = Random.Range(0, availableRooms.Length);
 
 		
-        // 2
-        GameObject room = (GameObject)Instantiate(availableRooms[randomRoomIndex]);
+        GameObject room = Instantiate(availableRooms[randomRoomIndex]);
        
         // Segment length. It must match the value in GenerateRoomIfRequired and the prefab's real
         // length.
-        float roomWidth = 2556f;
+        float roomLength = 2556f;
 
 		
-			// 3
-			float roomCenter = farhtestRoomEndX + roomWidth * 0.5f;
+			float roomCenter = farthestRoomEndZ + roomLength * 0.5f;
         
         
 
-        // 4
         room.transform.position = new Vector3(0, 0, roomCenter);
 
-        // 5
         currentRooms.Add(room);
-		i++;
+		roomsAdded++;
     }
 
     /// <summary>
@@ -98,42 +93,32 @@ public class GroundController : MonoBehaviour
     /// </summary>
     void GenerateRoomIfRequired()
     {
-        // 1
         List<GameObject> roomsToRemove = new List<GameObject>();
 
-        // 2
         bool addRooms = true;
 
-        // 3
-        float playerX = transform.position.z;
+        float playerZ = transform.position.z;
 
-        // 4
-        float removeRoomX = playerX - screenWidthInPoints;
+        float removeRoomZ = playerZ - screenWidthInPoints;
 
-        // 5
-        float addRoomX = playerX + screenWidthInPoints;
+        float addRoomZ = playerZ + screenWidthInPoints;
 
-        // 6
-        float farHestRoomEndX = 0;
+        float farthestRoomEndZ = 0;
 
         foreach (var room in currentRooms)
         {
-            // 1
-            float roomWidth = 2556f;
+            float roomLength = 2556f;
             // Segments are positioned by their centre, so the start is half a length back.
-            float roomStartX = room.transform.position.z - (roomWidth * 0.5f);
-            float roomEndX = roomStartX + roomWidth;
+            float roomStartZ = room.transform.position.z - (roomLength * 0.5f);
+            float roomEndZ = roomStartZ + roomLength;
 
-            // 2
-            if (roomStartX > addRoomX)
+            if (roomStartZ > addRoomZ)
                 addRooms = false;
 
-            // 3
-            if (roomEndX < removeRoomX)
+            if (roomEndZ < removeRoomZ)
                 roomsToRemove.Add(room);
 
-            // 4
-            farHestRoomEndX = Mathf.Max(farHestRoomEndX, roomEndX);
+            farthestRoomEndZ = Mathf.Max(farthestRoomEndZ, roomEndZ);
         }
         // Removal happens in a second loop because changing currentRooms inside its own foreach
         // throws.
@@ -144,6 +129,6 @@ public class GroundController : MonoBehaviour
         }
 
         if (addRooms)
-            AddRoom(farHestRoomEndX);
+            AddRoom(farthestRoomEndZ);
     }
 }

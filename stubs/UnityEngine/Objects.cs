@@ -18,10 +18,10 @@ namespace UnityEngine
             Engine.doomed.Add(((GameObject)obj, Time.time + t));
         }
 
-        public static Object Instantiate (Object original)
+        public static T Instantiate<T> (T original) where T : Object
         {
-            var transform = ((GameObject)original).transform;
-            return Instantiate(original, transform.position, transform.rotation);
+            var transform = (original as GameObject).transform;
+            return (T)Instantiate(original, transform.position, transform.rotation);
         }
 
         public static Object Instantiate (Object original, Vector3 position, Quaternion rotation)
