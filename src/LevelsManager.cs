@@ -9,9 +9,9 @@ using UnityEngine.SceneManagement;
 public class LevelsManager : MonoBehaviour {
 
     public List<GameObject> Levels;
-    int LevelsCount;
+    int CurrentPage;
 
-    bool IsLvlTrue;
+    bool IsNextPageOpen;
 
     public AudioSource Ads;
     public AudioClip ButtonClick;
@@ -20,7 +20,7 @@ public class LevelsManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        LevelsCount = 0;
+        CurrentPage = 0;
         if (!PlayerPrefs.HasKey("LevelsCompleted"))
         {
             // On first run, level 1 is unlocked.
@@ -48,27 +48,27 @@ public class LevelsManager : MonoBehaviour {
 		// The next page is allowed only when the last button on this page is unlocked.
 		if(PlayerPrefs.GetInt("LevelsCompleted")>=int.Parse(Levels[Levels.Count-1].transform.GetChild(0).GetComponent<Text>().text))
         {
-            IsLvlTrue = true;
+            IsNextPageOpen = true;
         }
         else
         {
-            IsLvlTrue = false;
+            IsNextPageOpen = false;
         }
 	}
 
     public void NextPage()
     {
         Ads.PlayOneShot(ButtonClick);
-        if (IsLvlTrue)
+        if (IsNextPageOpen)
         {
-            LevelsCount++;
+            CurrentPage++;
             for (int i = 0; i < Levels.Count; i++)
             {
                 if (PlayerPrefs.GetInt("LevelsCompleted") >= int.Parse(Levels[i].transform.GetChild(0).GetComponent<Text>().text))
                 {
                     // For example, on page 1 button 0 becomes level 11. Locked buttons keep their
                     // old labels.
-                    Levels[i].transform.GetChild(0).GetComponent<Text>().text = ((i) + LevelsCount * 10 + 1).ToString();
+                    Levels[i].transform.GetChild(0).GetComponent<Text>().text = (i + CurrentPage * 10 + 1).ToString();
                 }
             }
         }
@@ -90,13 +90,13 @@ public class LevelsManager : MonoBehaviour {
     {
         Ads.PlayOneShot(ButtonClick);
         // Page 0 is the lowest page.
-        if (LevelsCount > 0)
+        if (CurrentPage > 0)
         {
-            LevelsCount--;
+            CurrentPage--;
             for (int i = 0; i < Levels.Count; i++)
             {
                 // All buttons are relabelled here, unlike NextPage.
-                Levels[i].transform.GetChild(0).GetComponent<Text>().text = ((i) + LevelsCount * 10 + 1).ToString();
+                Levels[i].transform.GetChild(0).GetComponent<Text>().text = (i + CurrentPage * 10 + 1).ToString();
             }
             for (int i = 0; i < Levels.Count; i++)
             {
